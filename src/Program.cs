@@ -18,6 +18,7 @@ namespace GarneDex
         static void Main(string[] args)
         {
             Console.WriteLine("NorraZo Embedded Device Simulator\n");
+            if (args.Length > 0) connectionString = args[0];
             SendingMessages();
         }
 
